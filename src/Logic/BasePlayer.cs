@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using Overload2020.Helpers;
 using Overload2020.Interface;
@@ -11,6 +12,7 @@ namespace Overload2020.Logic
     internal abstract class BasePlayer : IPlayer, INotifyPropertyChanged
     {
         protected static List<IPlayer> _algorithms;
+        protected static Random _random = new Random();
         protected Board _board;
         protected double _cv;
         protected double _seconds;
@@ -151,6 +153,26 @@ namespace Overload2020.Logic
         protected void Moved(IPlayer player, Move m)
         {
             MoveMade(player, m);
+        }
+
+        /// <summary>The cells the given player may move to: empty or holding its own gem</summary>
+        protected static List<Move> ValidMoves(MMBoard board, int id)
+        {
+            var moves = new List<Move>();
+            for (int y = 0; y < board.Y; y++)
+                for (int x = 0; x < board.X; x++)
+                    if (MMLib.IsMoveValid(board, x, y, id))
+                        moves.Add(new Move { X = x, Y = y });
+            return moves;
+        }
+
+        /// <summary>Reports one of the moves with the highest score, ties broken at random</summary>
+        protected void MoveBest(List<Move> moves, Func<Move, int> score)
+        {
+            var scores = moves.ToDictionary(m => m, score);
+            var max = scores.Values.Max();
+            var best = moves.Where(m => scores[m] == max).ToList();
+            Moved(this, best[_random.Next(best.Count)]);
         }
 
         public virtual void CopyStatus(IPlayer other)

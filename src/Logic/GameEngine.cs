@@ -165,7 +165,8 @@ namespace Overload2020.Logic
         private void SetFinished()
         {
 			StopTimer();
-			_status.ActivePlayer.Wins++;
+			if (!AppSettings.Reset)
+				_status.ActivePlayer.Wins++;
 			_ui.DisplayStatus(_status);
 			if (AppSettings.Reset)
 			{

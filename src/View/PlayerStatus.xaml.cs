@@ -1,6 +1,5 @@
 using Overload2020.Interface;
 using Overload2020.Model;
-using Overload2020.ViewModel;
 using System;
 using System.Linq;
 using System.Windows;

@@ -1,7 +1,6 @@
 using Overload2020.Interface;
 using Overload2020.Logic;
 using Overload2020.Model;
-using Overload2020.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -182,9 +181,8 @@ namespace Overload2020.View
 
         private void SettingsWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            // Runs after both OK and Cancel, so battle mode is saved either way.
+            // Runs after both OK and Cancel.
             File.Delete(_tmpSettings);
-            AppSettings.Set("BattleMode", chkBattle.IsChecked.Value);
             AppSettings.Paused = _wasPaused;
         }
 
@@ -199,6 +197,7 @@ namespace Overload2020.View
         private void cmdOk_Click(object sender, RoutedEventArgs e)
         {
             SavePlayers();
+            AppSettings.Set("BattleMode", chkBattle.IsChecked.Value);
             // Compared before assignment; a size change forces a reset.
             if (_status.Board.X != (int)boardX.SelectedItem|| _status.Board.Y != (int)boardY.SelectedItem)
                 this.ResetRequired = true;
@@ -274,9 +273,9 @@ namespace Overload2020.View
             helper.BoardElement = board;
             helper.file = AppSettings.Get("ExplosionStyle");
             helper.GameGrid = mainGrid;
-            // Uses the game's current board size, not the size selected in the dialog.
-            helper.X = _status.Board.X;
-            helper.Y = _status.Board.Y;
+            // Uses the size selected in the dialog, which the preview board shows.
+            helper.X = (int)boardX.SelectedItem;
+            helper.Y = (int)boardY.SelectedItem;
             board._boomHelper = helper;
             // Cell 2,2 lies inside every selectable board, since the smallest is 3x3.
             board.DisplayExplosion(new Move { Gem = null, X = 2, Y = 2 });

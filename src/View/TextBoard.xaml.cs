@@ -12,7 +12,6 @@ using System.Windows.Threading;
 using Overload2020.Helpers;
 using Overload2020.Interface;
 using Overload2020.Model;
-using Overload2020.Properties;
 using Console = System.Console;
 
 namespace Overload2020.View
