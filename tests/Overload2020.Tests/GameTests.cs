@@ -47,6 +47,24 @@ namespace Overload2020.Tests
 		}
 
 		[Fact]
+		public void ExplosionChainsIntoAnEdgeAndPlayGoesOn()
+		{
+			var ui = StartGame(1);
+			var first = ui.Status.ActivePlayer;
+			var second = ui.Status.Players.Single(p => p != first);
+
+			foreach (var (x, y) in new[] { (0, 0), (2, 2), (1, 0), (1, 2), (1, 0), (1, 2), (0, 0) })
+				ui.Click(x, y);
+
+			var board = ui.Status.Board;
+			Assert.Equal(new[] { 1, 1, 0, 1, 1 }, new[] { (0, 0), (0, 1), (1, 0), (2, 0), (1, 1) }.Select(c => board.GetGemAt(c.Item1, c.Item2)?.Charge ?? 0));
+			Assert.Equal(4, board.Count(first.Id));
+			Assert.Equal(2, board.Count(second.Id));
+			Assert.Same(second, ui.Status.ActivePlayer);
+			Assert.True(ui.Status.GameActive);
+		}
+
+		[Fact]
 		public void PauseHoldsBackTheNextRequest()
 		{
 			var ui = StartGame(3);

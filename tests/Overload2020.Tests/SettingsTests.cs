@@ -34,6 +34,13 @@ namespace Overload2020.Tests
 
 			Assert.False(AppSettings.Load(path));
 			Assert.Equal(9, AppSettings.iGet("BoardX"));
+
+			// Keys the file lacks keep their value.
+			File.WriteAllText(path, "<settings><BoardY>4</BoardY></settings>");
+			Assert.True(AppSettings.Load(path));
+			File.Delete(path);
+			Assert.Equal(4, AppSettings.iGet("BoardY"));
+			Assert.Equal(9, AppSettings.iGet("BoardX"));
 		}
 
 		[Fact]
