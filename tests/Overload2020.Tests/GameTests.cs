@@ -47,6 +47,24 @@ namespace Overload2020.Tests
 		}
 
 		[Fact]
+		public void BattleModeStartsTheNextGameByItself()
+		{
+			var ui = StartGame(1);
+			var first = ui.Status.ActivePlayer;
+
+			AppSettings.Set("BattleMode", true);
+			foreach (var (x, y) in new[] { (0, 0), (1, 0), (0, 0) })
+				ui.Click(x, y);
+
+			var won = ui.Messages.LastIndexOf("Congratulations, " + first.Name + " has won!");
+			Assert.InRange(won, 0, ui.Messages.Count - 2);
+			Assert.StartsWith("Your turn, ", ui.Messages.Last());
+			Assert.True(ui.Status.GameActive);
+			Assert.Equal(1, first.Wins);
+			Assert.All(ui.Status.Players, p => Assert.Equal((0, 0), (p.Moves, ui.Status.Board.Count(p.Id))));
+		}
+
+		[Fact]
 		public void ExplosionChainsIntoAnEdgeAndPlayGoesOn()
 		{
 			var ui = StartGame(1);
