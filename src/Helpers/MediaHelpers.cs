@@ -16,7 +16,7 @@ namespace Overload2020.Helpers
         /// </summary>
         static string _root = Path.GetDirectoryName(Application.ResourceAssembly.Location);
         /// <summary>
-        /// Keeps a reference to each player until its MediaEnded fires.
+        /// Keeps a reference to each player until its MediaEnded or MediaFailed fires.
         /// </summary>
         static List<MediaPlayer> _players = new List<MediaPlayer>();
 
@@ -29,6 +29,7 @@ namespace Overload2020.Helpers
             {
                 MediaPlayer player = new MediaPlayer();
                 player.MediaEnded += _mediaPlayer_MediaEnded;
+                player.MediaFailed += _mediaPlayer_MediaEnded;
                 _players.Add(player);
 
                 path = Path.Combine(_root, path, fileName);
@@ -39,6 +40,7 @@ namespace Overload2020.Helpers
 
         static void _mediaPlayer_MediaEnded(object sender, EventArgs e)
         {
+            (sender as MediaPlayer).Close();
             _players.Remove(sender as MediaPlayer);
         }
 

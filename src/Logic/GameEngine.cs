@@ -76,6 +76,11 @@ namespace Overload2020.Logic
 		{
 			if (resetRequired)
 			{
+				// A reset ends the running game, as the Reset button does. Settings may have left
+				// fewer players than the active index.
+				AppSettings.Reset = true;
+				if (_status.ActivePlayerIndex >= _status.Players.Count)
+					_status.ActivePlayerIndex = 0;
 				Reset();
 				// Removing before adding keeps exactly one handler per player; removing a handler
 				// that was never attached does nothing.

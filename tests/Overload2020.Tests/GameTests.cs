@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Overload2020.Helpers;
 using Overload2020.Logic;
@@ -8,12 +7,12 @@ namespace Overload2020.Tests
 {
 	public class GameTests
 	{
-		/// <summary>Two human players on a 3x3 board; the first request comes when the opening player misses its turn</summary>
-		static RecordingUi StartGame(int countdownSeconds)
+		/// <summary>Two (or three) human players on a 3x3 board; the first request comes when the opening player misses its turn</summary>
+		static RecordingUi StartGame(int countdownSeconds, int humans = 2)
 		{
 			AppSettings.SetDefaults();
 			AppSettings.Paused = AppSettings.Reset = false;
-			AppSettings.Set("Players", new List<string> { "Ann|Human", "Bob|Human" });
+			AppSettings.Set("Players", new[] { "Ann|Human", "Bob|Human", "Cid|Human" }.Take(humans).ToList());
 			AppSettings.Set("BoardX", 3);
 			AppSettings.Set("BoardY", 3);
 			AppSettings.Set("CountdownSeconds", countdownSeconds);
@@ -114,6 +113,21 @@ namespace Overload2020.Tests
 
 			Assert.All(ui.Status.Players, p => Assert.Equal(0, p.Wins));
 			Assert.False(ui.Status.GameActive);
+		}
+
+		[Fact]
+		public void SettingsResetEndsTheRunningGame()
+		{
+			var ui = StartGame(1, 3);
+			RecordingUi.PumpUntil(() => ui.Status.ActivePlayerIndex == 2);
+
+			// As SettingsWindow does when the third player is unticked: fewer players, then a reset.
+			ui.Status.Players.RemoveAt(2);
+			ui.Change(true);
+			RecordingUi.PumpUntil(() => !ui.Status.GameActive);
+
+			Assert.Equal("Double click board to play.", ui.Messages.Last());
+			Assert.All(ui.Status.Players, p => Assert.Equal(0, p.Wins));
 		}
 	}
 }
