@@ -61,7 +61,7 @@ namespace Overload2020
         private void Board_MoveMade(object sender, Move e)
         {
             // The sender is the clicked cell, whose Tag carries its Move.
-            BoardClicked?.Invoke(this, ((sender as Grid)!).Tag as Move);
+            BoardClicked?.Invoke(this, (sender as Grid).Tag as Move);
         }
 
         public void ShowFeedback(string text)

@@ -42,12 +42,11 @@ namespace Overload2020.Helpers
         public static void Delay(Action<TextBlock, Color> function, int milliseconds, TextBlock textBlock, Color color)
         {
             Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
-            Task task = new Task(() =>
+            new Task(() =>
             {
                 Thread.Sleep(milliseconds);
                 dispatcher.BeginInvoke(function, textBlock, color);
-            });
-            task.Start();
+            }).Start();
         }
 
         public static void Delay(Action<Border, Color> function, int milliseconds, Border border, Color color)

@@ -53,9 +53,7 @@ namespace Overload2020.Helpers
         {
             // Yields null when no cell has that name, such as coordinates outside the board.
             // Casting null succeeds, but a non-Grid match would throw.
-            var v = LogicalTreeHelper.FindLogicalNode(mainGrid, string.Format("Field_{0}_{1}", x, y));
-            Grid result = (Grid)v;
-            return result;
+            return (Grid)LogicalTreeHelper.FindLogicalNode(mainGrid, string.Format("Field_{0}_{1}", x, y));
         }
     }
 }

@@ -64,9 +64,7 @@ namespace Overload2020.Logic
         {
             if (PropertyChanged != null)
             {
-                var pc_event_args =
-                    new PropertyChangedEventArgs(propertyName);
-                PropertyChanged(this, pc_event_args);
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
 
@@ -81,9 +79,7 @@ namespace Overload2020.Logic
         public virtual void RequestMove(Board board)
         {
             _board = board;
-            var battle_mode = AppSettings.bGet("BattleMode");
-
-            if (battle_mode)
+            if (AppSettings.bGet("BattleMode"))
             {
                 // Fast battle mode skips the pause, so the UI is refreshed first to show the board
                 // before the move is computed.

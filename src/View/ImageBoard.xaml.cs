@@ -130,8 +130,6 @@ namespace Overload2020.View
 
         private void Tile_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            double? oldSize = e.PreviousSize.Width;
-
         }
 
         public void ShowBoard(Board board)
@@ -165,7 +163,7 @@ namespace Overload2020.View
             };
             image.Effect = Effect;
 
-            Model.Gem gem = (Model.Gem)move.Gem;
+            Model.Gem gem = move.Gem;
             // A null gem is an empty field, so its image is hidden.
             if (gem == null)
             {

@@ -54,8 +54,6 @@ namespace Overload2020.View
             hInfo.Visibility = Visibility.Visible;
             topGrid.Margin = new Thickness(0, 12, 0, 0);
             txtName.Width = double.NaN;
-            double orig = hInfo.Width;
-            double act = hInfo.ActualWidth;
             progressPlayer.Width = hInfo.ActualWidth;
         }
 
