@@ -14,7 +14,7 @@ namespace Overload2020.Logic
         protected static List<IPlayer> _algorithms;
         protected static Random _random = new Random();
         protected Board _board;
-        protected double _cv;
+        protected double _countdownValue;
         protected double _seconds;
         protected string _time;
 
@@ -32,8 +32,8 @@ namespace Overload2020.Logic
 
         public virtual double CountdownValue
         {
-            get => _cv;
-            set { _cv = value; OnPropertyChanged(); }
+            get => _countdownValue;
+            set { _countdownValue = value; OnPropertyChanged(); }
         }
 
         public double Seconds
@@ -130,9 +130,9 @@ namespace Overload2020.Logic
         /// </summary>
         public static IPlayer FromString(string name_and_algorithm)
         {
-            var tmp = name_and_algorithm.Split('|');
-            var name = tmp[0];
-            var algo = tmp[1];
+            var parts = name_and_algorithm.Split('|');
+            var name = parts[0];
+            var algo = parts[1];
 
             foreach (var a in GetAllAlgorithms())
             {

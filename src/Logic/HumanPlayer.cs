@@ -21,11 +21,11 @@ namespace Overload2020.Logic
 		{
 			get
 			{
-				return _cv;
+				return _countdownValue;
 			}
 			set
 			{
-				_cv = value;
+				_countdownValue = value;
 				OnPropertyChanged("CountdownValue");
 				// The countdown drops in whole steps from an integer limit, so it hits 0 before
 				// going negative. Clicks are ignored in the last second before the skip.

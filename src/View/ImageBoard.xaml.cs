@@ -153,7 +153,7 @@ namespace Overload2020.View
             Border gemFrame = (Border) (((Grid) ((Border) field.Children[0]).Child).Children[0]);
             Image image = (Image) gemFrame.Child;
 
-            var Effect = new DropShadowEffect()
+            var shadow = new DropShadowEffect()
             {
                 ShadowDepth = 2,
                 BlurRadius = 12,
@@ -161,7 +161,7 @@ namespace Overload2020.View
                 RenderingBias = RenderingBias.Quality,
 
             };
-            image.Effect = Effect;
+            image.Effect = shadow;
 
             Model.Gem gem = move.Gem;
             // A null gem is an empty field, so its image is hidden.

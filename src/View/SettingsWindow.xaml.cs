@@ -53,12 +53,12 @@ namespace Overload2020.View
                 }
                 combo.SelectedIndex = 0;
             }
-            List<string> strs = AppSettings.Get<List<string>>("Players");
+            List<string> playerStrings = AppSettings.Get<List<string>>("Players");
             // Each entry is "name|algorithm". Entry i fills row i and ticks it, so the list holds
             // at most four entries.
-            for (int i = 0; i < strs.Count; i++)
+            for (int i = 0; i < playerStrings.Count; i++)
             {
-                string[] data = strs[i].Split('|');
+                string[] data = playerStrings[i].Split('|');
                 _names[i].Text = data[0];
                 _algorithms[i].SelectedItem = data[1];
                 _ticks[i].IsChecked = true;
