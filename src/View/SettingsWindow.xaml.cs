@@ -169,6 +169,9 @@ namespace Overload2020.View
             {
                 foreach (IPlayer player in configStatus.Players)
                     player.CountdownMax = AppSettings.iGet("CountdownSeconds");
+                // The replaced players are reset first, so a waiting human stops taking board clicks.
+                foreach (IPlayer player in _status.Players)
+                    player.Reset();
                 // On reset, the configured players replace the current ones entirely.
                 _status.Players.Clear();
                 _status.Players.AddRange(configStatus.Players);
